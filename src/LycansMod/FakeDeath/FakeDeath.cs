@@ -10,7 +10,7 @@ namespace LycansMod.FakeDeath
     /// 64 floats: Until uses slots 0 to 31 and ReadyAt uses slots 32 to 63, one of each per player
     /// index.
     /// </summary>
-    [NetworkBehaviourWeavedAttribute(64)]
+    [NetworkBehaviourWeaved(64)]
     public sealed class FakeDeathState : NetworkBehaviour
     {
         public const int MaxPlayers = 32;
