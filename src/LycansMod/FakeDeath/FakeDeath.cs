@@ -144,7 +144,7 @@ namespace LycansMod.FakeDeath
             // transitions. On the way up, the real IsDead value keeps actual corpses lying down.
             if (faking == Shown[i]) return;
             Shown[i] = faking;
-            player.UpdateAnimation(PlayerController.Dead, faking || (bool)player.IsDead);
+            player.UpdateAnimation(PlayerController.Dead, faking || player.IsDead);
         }
 
         private static void ClearOnHost(bool readiness)
@@ -160,7 +160,7 @@ namespace LycansMod.FakeDeath
         private void Update()
         {
             PlayerController p = PlayerController.Local;
-            if (!Enabled || p == null || p.Object == null || !p.Object.IsValid || (bool)p.IsDead ||
+            if (!Enabled || p == null || p.Object == null || !p.Object.IsValid || p.IsDead ||
                 GameManager.LocalGameState != GameState.EGameState.ROUND) return;
             bool faking = IsFaking(p);
             if (Input.GetKeyDown(_key.Value) && !CursorControl.AnyPanelOpen)
@@ -208,7 +208,7 @@ namespace LycansMod.FakeDeath
             FakeDeathState state = State;
             // Requests are ignored outside the ROUND state, from dead players, or on any peer
             // without state authority.
-            if (!Enabled || state == null || !state.Object.HasStateAuthority || player == null || (bool)player.IsDead ||
+            if (!Enabled || state == null || !state.Object.HasStateAuthority || player == null || player.IsDead ||
                 GameManager.LocalGameState != GameState.EGameState.ROUND) return;
             float now = state.Runner.SimulationTime;
             if (state.Until(player.Index) > now)
@@ -220,7 +220,7 @@ namespace LycansMod.FakeDeath
                 return;
             }
             // Climbing is only rejected here, on the host. The local pre-check does not test it.
-            if (player.Item != null || (bool)player.IsClimbing || !player.IsCanMove() || state.ReadyAt(player.Index) > now) return;
+            if (player.Item != null || player.IsClimbing || !player.IsCanMove() || state.ReadyAt(player.Index) > now) return;
             state.SetUntil(player.Index, now + MaxSeconds);
             // ReadyAt already includes the full duration, so a natural expiry needs no further
             // write. For example, with 12 s and 60 s starting at t=100, Until is 112 and ReadyAt
