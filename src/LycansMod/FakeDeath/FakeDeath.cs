@@ -147,14 +147,14 @@ namespace LycansMod.FakeDeath
             player.UpdateAnimation(PlayerController.Dead, faking || player.IsDead);
         }
 
-        private static void ClearOnHost(bool readiness)
+        private static void ClearOnHost(bool resetCooldowns)
         {
             FakeDeathState state = State;
             // Only the state authority writes the networked arrays. Other peers see the result
             // through sync.
             if (state == null || !state.Object.HasStateAuthority) return;
             FakeDeathState.Cooldown = CooldownSeconds;
-            state.Clear(readiness);
+            state.Clear(resetCooldowns);
         }
 
         private void Update()
